@@ -199,7 +199,15 @@ namespace ProcessInformation
 
         private void InvokeUi(Action action)
         {
-            this.Invoke(action);
+            try
+            {
+                this.Invoke(action);
+            }
+            catch (InvalidOperationException)
+            {
+                // The window was closed before the refresh ended, so there is nothing to update.
+                if (IsHandleCreated) throw;
+            }
         }
 
         protected override void Dispose(bool disposing)
