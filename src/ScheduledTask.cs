@@ -10,6 +10,7 @@ namespace ProcessInformation
         private readonly ProcessDisplayInfo[] _processes;
         private readonly String _outputPath;
         private bool _isStarted;
+        private readonly object _lock = new object();
         /// <summary>
         /// Fires once per Start. PerformTask re-arms it after each write, so runs never overlap and
         /// each interval counts from the end of the previous write.
@@ -55,16 +56,20 @@ namespace ProcessInformation
             }
             finally
             {
-                // Re-arms only while started. Stop clears the flag, so a run already in progress
-                // does not restart the timer.
-                if (_isStarted) _timer.Start();
+                // Re-arms only while started. Stop clears the flag under the same lock, so a run
+                // already in progress does not restart the timer.
+                lock (_lock)
+                    if (_isStarted) _timer.Start();
             }
         }
 
         public void Stop()
         {
-            _timer.Stop();
-            _isStarted = false;
+            lock (_lock)
+            {
+                _timer.Stop();
+                _isStarted = false;
+            }
         }
     }
 }
