@@ -141,11 +141,9 @@ namespace ProcessInformation
 
         private void RefreshControls()
         {
-            // A null interval counts as 0, so OK needs a positive whole number and an existing
-            // folder.
-            OkButton.Enabled =
-                Interval.GetValueOrDefault() > 0 &&
-                Interval != null && OutputDir != null;
+            // A null interval is not greater than 0, so OK needs a positive whole number and an
+            // existing folder.
+            OkButton.Enabled = Interval > 0 && OutputDir != null;
         }
     }
 }
