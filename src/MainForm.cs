@@ -11,7 +11,7 @@ namespace ProcessInformation
     {
         private ProcessDisplayInfo[] _processes;
         private ScheduledTask _scheduledTask;
-        private ScheduledTaskForm _sheduledTaskForm;
+        private ScheduledTaskForm _scheduledTaskForm;
         private ListView ProcessListView;
         private ColumnHeader IdColumn;
         private ColumnHeader NameColumn;
@@ -162,20 +162,20 @@ namespace ProcessInformation
                 return;
 
             // The dialog is reused, so the interval and folder entered last time are kept.
-            if (_sheduledTaskForm == null)
+            if (_scheduledTaskForm == null)
             {
-                _sheduledTaskForm = new ScheduledTaskForm
+                _scheduledTaskForm = new ScheduledTaskForm
                 {
                     StartPosition = FormStartPosition.CenterParent
                 };
             }
 
-            if (_sheduledTaskForm.ShowDialog(this) == DialogResult.OK)
+            if (_scheduledTaskForm.ShowDialog(this) == DialogResult.OK)
             {
                 // Interval is non-null here because OK is only enabled for a positive interval and
                 // an existing folder. An entry of 5 gives a 300000 ms timer.
-                _scheduledTask = new ScheduledTask(SelectedProcesses, _sheduledTaskForm.OutputDir,
-                                                   TimeSpan.FromMinutes(_sheduledTaskForm.Interval.Value));
+                _scheduledTask = new ScheduledTask(SelectedProcesses, _scheduledTaskForm.OutputDir,
+                                                   TimeSpan.FromMinutes(_scheduledTaskForm.Interval.Value));
                 _scheduledTask.Start();
                 RefreshScheduledTask();
             }
